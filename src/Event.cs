@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Event",
+                 menuName = "Senario/Event")]
+public class Event : ScriptableObject
+{
+    public int id;
+    public Sprite image;
+    public Vector2 size;
+}
