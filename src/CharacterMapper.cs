@@ -3,7 +3,7 @@ using CharacterController;
 /// <summary>
 /// Maps the CSV columns Name, Hp, Atk and Def, in that order, onto Character.
 /// </summary>
-public class CharacterMapper : ClassMap<Character>
+public class CharacterMapper : ClassMap<CharacterController.Character>
 {
     public CharacterMapper()
     {

@@ -52,6 +52,7 @@ public class UserCharacterLevel
             // 新レベルのHP更新
             CharacterLevel characterLevel = character.characterLevels.FirstOrDefault(x => x.level == level);
             hp = characterLevel.hp;
+            maxHp = characterLevel.hp;
 
             if (characterLevel.senarioId != 0) // シナリオが紐づいてるならシナリオのステータスも解放する
             {
