@@ -208,9 +208,9 @@ namespace UnityEngine
         /// </summary>
         public void StartCoroutine(IEnumerator routine)
         {
-            Routine started = new Routine { body = routine };
-            routines.Add(started);
-            Step(started);
+            Routine coroutine = new Routine { body = routine };
+            routines.Add(coroutine);
+            Step(coroutine);
         }
 
         public void StartCoroutine(string methodName)

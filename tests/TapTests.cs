@@ -88,6 +88,23 @@ public class TapTests
     }
 
     [Fact]
+    public void BuyingTheLastLevelShowsMaxAndDisablesTheRow()
+    {
+        Host host = Play.Start(setup: () =>
+        {
+            new UserEquipment().SetEquipmentBuy(2);
+            new UserEquipment().SetEquipmentBuy(2);
+            new UserMoney().SetMoney(40);
+        });
+        host.Run("click Start");
+        Assert.Equal(("2", "2▶\uFE0E4", "2▶\uFE0E4", "40"), Row(host, 2));
+
+        host.Run("click BuyButton 2");
+        Assert.Equal(("3（MAX）", "4（MAX）", "4（MAX）", "-"), Row(host, 2));
+        Assert.False(host.Find<Button>("BuyButton", 2).interactable);
+    }
+
+    [Fact]
     public void OwnedEquipmentOnePaysIdleIncomeEverySpan()
     {
         Host host = Play.Start(setup: () => new UserEquipment().SetEquipmentBuy(1));
