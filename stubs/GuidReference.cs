@@ -44,10 +44,6 @@ public class GuidReference
 
     public event Action OnGuidRemoved;
 
-    public GuidReference()
-    {
-    }
-
     /// <summary>
     /// The marked object, or null while none is loaded.
     /// </summary>
