@@ -154,7 +154,10 @@ public class Host
     private static GameObject Make(string name, Transform parent = null, bool active = true)
     {
         GameObject o = new GameObject(name);
-        o.transform.SetParent(parent, false);
+        if (parent != null)
+        {
+            o.transform.SetParent(parent, false);
+        }
         o.SetActive(active);
         return o;
     }

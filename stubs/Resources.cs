@@ -22,8 +22,12 @@ namespace UnityEngine
         /// </summary>
         public static Object Load(string path)
         {
+            if (loaded.TryGetValue(path, out Object cached))
+            {
+                return cached;
+            }
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-            if (!loaded.ContainsKey(path) && File.Exists(file))
+            if (File.Exists(file))
             {
                 JsonElement json = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
                 string className = json.GetProperty("class").GetString();
