@@ -75,7 +75,7 @@ public class SenarioManager : MonoBehaviour
             }
 
             // 経過時間が想定表示時間の何%か確認して、全体の文字数をかけて今何文字目まで表示すればいいか求める
-            int displayCharacterCount = (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * message.Length);
+            int displayCharacterCount = timeUntilDisplay > 0 ? (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * message.Length) : message.Length;
             // 表示文字数が前回の表示文字数と異なっていたら更新
             if (displayCharacterCount != lastUpdateCharacter)
             {
@@ -179,6 +179,8 @@ public class SenarioManager : MonoBehaviour
     //  シナリオ終了
     private void EndSenario()
     {
+        // Stops Update, so clicks while the next scene loads don't end the scenario again.
+        enabled = false;
         //  ゲームデータの更新
         GameManager.gameData = this.senario.nextGameData;
         //  チュートリアルの場合は終了させる

@@ -204,6 +204,11 @@ namespace UnityEngine
         internal bool started;
 
         /// <summary>
+        /// A disabled behaviour gets no Update or LateUpdate; its coroutines go on.
+        /// </summary>
+        public bool enabled = true;
+
+        /// <summary>
         /// Runs the coroutine up to its first yield at once; the frames resume it.
         /// </summary>
         public void StartCoroutine(IEnumerator routine)
@@ -684,9 +689,9 @@ namespace UnityEngine
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
-            behaviours.ForEach(behaviour => Call(behaviour, "Update"));
+            behaviours.Where(behaviour => behaviour.enabled).ToList().ForEach(behaviour => Call(behaviour, "Update"));
             Behaviours().ForEach(behaviour => behaviour.Resume());
-            Behaviours().Where(behaviour => behaviour.started).ToList().ForEach(behaviour => Call(behaviour, "LateUpdate"));
+            Behaviours().Where(behaviour => behaviour.started && behaviour.enabled).ToList().ForEach(behaviour => Call(behaviour, "LateUpdate"));
             destroyed.ToList().ForEach(o => o.DestroyNow());
             destroyed.Clear();
             SceneManager.FinishUnloads();
