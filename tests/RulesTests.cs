@@ -13,7 +13,7 @@ public class RulesTests
     public RulesTests()
     {
         Play.NewSave();
-        hana = ((Tap)Resources.Load("Tap/Tap1")).character;
+        hana = Play.Hana;
     }
 
     [Fact]
@@ -75,6 +75,11 @@ public class RulesTests
 /// </summary>
 internal static class Play
 {
+    /// <summary>
+    /// The tap screen's character in the shipped data.
+    /// </summary>
+    public static Character Hana => ((Tap)Resources.Load("Tap/Tap1")).character;
+
     public static void NewSave()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.GetTempFileName());

@@ -49,7 +49,7 @@ public class ScreenTests
     {
         Host host = Play.Start(setup: () =>
         {
-            UserCharacterSenario senarios = new UserCharacterSenario(((Tap)Resources.Load("Tap/Tap1")).character);
+            UserCharacterSenario senarios = new UserCharacterSenario(Play.Hana);
             senarios.SetUserCharacterSenario(1, 2);
             senarios.SetUserCharacterSenario(2, 1);
         });

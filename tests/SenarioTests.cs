@@ -30,7 +30,7 @@ public class SenarioTests
     [Fact]
     public void LinesTypeOutAndShowTheirPicturesAndSounds()
     {
-        Host host = Play.Start(setup: () => new UserCharacterSenario(((Tap)Resources.Load("Tap/Tap1")).character).SetUserCharacterSenario(5, 1));
+        Host host = Play.Start(setup: () => new UserCharacterSenario(Play.Hana).SetUserCharacterSenario(5, 1));
         host.Run("click EventLibrary");
 
         string screen = host.Run("click ClickButton 5");
@@ -79,7 +79,7 @@ public class SenarioTests
         }
 
         host.Run("click", 1);
-        Assert.Equal(2, new UserCharacterSenario(((Tap)Resources.Load("Tap/Tap1")).character).GetUserCharacterSenario(2).status);
+        Assert.Equal(2, new UserCharacterSenario(Play.Hana).GetUserCharacterSenario(2).status);
         Assert.Same(Resources.Load("GameData/GameData1"), GameManager.gameData);
         Assert.Equal(("Tap", 1), (GameManager.gameData.scene, GameManager.gameData.primaryKey));
         host.Frames(1);

@@ -62,7 +62,7 @@ public class TapTests
         Assert.Contains("Level: \"2\"", screen);
         Assert.Contains("Hp: \"HP: 20/20\"", screen);
         Assert.Contains("Gauge: gauge 20/20", screen);
-        Assert.Equal(1, new UserCharacterSenario(((Tap)Resources.Load("Tap/Tap1")).character).GetUserCharacterSenario(2).status);
+        Assert.Equal(1, new UserCharacterSenario(Play.Hana).GetUserCharacterSenario(2).status);
 
         host.Frames(Host.FramesPerCommand);
         Assert.StartsWith("== scenes: Game, Senario", host.Screen());
