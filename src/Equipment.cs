@@ -5,7 +5,7 @@ using UnityEngine;
                  menuName = "Equipment/Equipment")]
 public class Equipment : ScriptableObject
 {
-    public new int id;
+    public int id;
     public new string name;
     public Sprite image;
     public Vector2 size;
