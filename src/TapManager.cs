@@ -16,7 +16,7 @@ public class TapManager : MonoBehaviour
     public GameData gameData;
     public int characterId;
     /// <summary>
-    /// Seconds between idle payouts; FuncCoroutine waits this long before each OnAutoTap call.
+    /// Seconds between idle payouts; AutoTapCoroutine waits this long before each OnAutoTap call.
     /// </summary>
     public float span;
 
@@ -83,13 +83,13 @@ public class TapManager : MonoBehaviour
         }
 
         SetUI();
-        StartCoroutine(FuncCoroutine());
+        StartCoroutine(AutoTapCoroutine());
     }
 
     /// <summary>
     /// Runs for the life of this component, paying out once every span seconds.
     /// </summary>
-    IEnumerator FuncCoroutine()
+    IEnumerator AutoTapCoroutine()
     {
         while (true)
         {
@@ -229,10 +229,10 @@ public class TapManager : MonoBehaviour
         {
             // Each level may have an episode; a senarioId of 0 means no episode, and otherwise the
             // new level opens its episode right away.
-            CharacterLevel senarioData = tap.character.characterLevels.FirstOrDefault(x => x.level == userCharacterLevel.level); // シナリオチェック
-            if (senarioData.senarioId != 0)
+            CharacterLevel characterLevel = tap.character.characterLevels.FirstOrDefault(x => x.level == userCharacterLevel.level); // シナリオチェック
+            if (characterLevel.senarioId != 0)
             {
-                gameData = new GameData() { scene = "Senario", primaryKey = senarioData.senarioId, prevScene = "Tap" };
+                gameData = new GameData() { scene = "Senario", primaryKey = characterLevel.senarioId, prevScene = "Tap" };
                 GameManager.gameData = gameData;
                 StartCoroutine(GameManager.LoadScene());
             }
@@ -358,27 +358,27 @@ public class TapManager : MonoBehaviour
     /// </summary>
     public void RefreshEquipmentList()
     {
-        List<UserEquipmentData> userEquipmentDats = userEquipment.GetUserEquipments();
+        List<UserEquipmentData> userEquipmentDatas = userEquipment.GetUserEquipments();
         foreach (Component n in equipmentContent.transform)
         {
             var equipmentParam = n.transform.Find("EquipmentParam");
             var equipmentParamCmp = equipmentParam.GetComponent<EquipmentParam>();
-            var equipmentLevel = n.transform.Find("LevelValue");
+            var levelValue = n.transform.Find("LevelValue");
             var attackValue = n.transform.Find("AttackValue");
             var moneyValue = n.transform.Find("MoneyValue");
             var costValue = n.transform.Find("CostValue");
             var equipmentAction = n.transform.Find("BuyButton");
-            UserEquipmentData equipmentData = userEquipmentDats.First(x => x.equipmentId == equipmentParamCmp.equipmentId);
+            UserEquipmentData equipmentData = userEquipmentDatas.First(x => x.equipmentId == equipmentParamCmp.equipmentId);
             Equipment equipment = (Equipment)Resources.Load(string.Format("Equipment/Equipment{0}", equipmentData.equipmentId));
 
             if (equipmentData.level == 0)
             {
-                EquipmentLevel equipmentLevelCmp = equipment.equipmentLevels.FirstOrDefault(x => x.level == 1);
-                equipmentLevel.GetComponent<Text>().text = string.Format("{0}", equipmentLevelCmp.level);
-                attackValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevelCmp.attack);
-                moneyValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevelCmp.money);
-                costValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevelCmp.cost);
-                if (userMoney.money >= equipmentLevelCmp.cost)
+                EquipmentLevel equipmentLevel = equipment.equipmentLevels.FirstOrDefault(x => x.level == 1);
+                levelValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevel.level);
+                attackValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevel.attack);
+                moneyValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevel.money);
+                costValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevel.cost);
+                if (userMoney.money >= equipmentLevel.cost)
                 {
                     equipmentAction.GetComponent<Button>().interactable = true;
                     // Listeners are cleared before one is added so that repeated refreshes do not
@@ -395,13 +395,13 @@ public class TapManager : MonoBehaviour
             }
             else
             {
-                EquipmentLevel equipmentLevelCmp = equipment.equipmentLevels.FirstOrDefault(x => x.level == (equipmentData.level));
+                EquipmentLevel equipmentLevel = equipment.equipmentLevels.FirstOrDefault(x => x.level == (equipmentData.level));
                 EquipmentLevel equipmentLast = equipment.equipmentLevels.LastOrDefault();
-                if (equipmentLevelCmp.level == equipmentLast.level)
+                if (equipmentLevel.level == equipmentLast.level)
                 {
-                    equipmentLevel.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevelCmp.level);
-                    attackValue.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevelCmp.attack);
-                    moneyValue.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevelCmp.money);
+                    levelValue.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevel.level);
+                    attackValue.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevel.attack);
+                    moneyValue.GetComponent<Text>().text = string.Format("{0}（MAX）", equipmentLevel.money);
                     costValue.GetComponent<Text>().text = "-";
                     equipmentAction.GetComponent<Button>().interactable = false;
                     equipmentAction.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -410,9 +410,9 @@ public class TapManager : MonoBehaviour
                 else
                 {
                     EquipmentLevel equipmentLevelAfter = equipment.equipmentLevels.FirstOrDefault(x => x.level == (equipmentData.level + 1));
-                    equipmentLevel.GetComponent<Text>().text = string.Format("{0}", equipmentLevelCmp.level);
-                    attackValue.GetComponent<Text>().text = string.Format("{0}▶\uFE0E{1}", equipmentLevelCmp.attack, equipmentLevelAfter.attack);
-                    moneyValue.GetComponent<Text>().text = string.Format("{0}▶\uFE0E{1}", equipmentLevelCmp.money, equipmentLevelAfter.money);
+                    levelValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevel.level);
+                    attackValue.GetComponent<Text>().text = string.Format("{0}▶\uFE0E{1}", equipmentLevel.attack, equipmentLevelAfter.attack);
+                    moneyValue.GetComponent<Text>().text = string.Format("{0}▶\uFE0E{1}", equipmentLevel.money, equipmentLevelAfter.money);
                     costValue.GetComponent<Text>().text = string.Format("{0}", equipmentLevelAfter.cost);
 
                     if (userMoney.money >= equipmentLevelAfter.cost)
