@@ -16,12 +16,12 @@ public class SenarioManager : MonoBehaviour
     [SerializeField] private GameObject characterImage;
     [SerializeField] private GameObject eventImage;
     // セリフの表示がすべて完了しているかのフラグ
-    public bool IsCompleteDisplayText => (Time.time > timeElapsed + timeUntilDisplay);
+    public bool IsCompleteDisplayText => (Time.time > displayStartTime + timeUntilDisplay);
     private SenarioData senarioData;
-    private int senarioId = 1;
+    private int senarioDataId = 1;
     private string message = string.Empty;
     // 文字の表示を開始した時間
-    private float timeElapsed = 1f;
+    private float displayStartTime = 1f;
     // 現在の文字数
     private int lastUpdateCharacter = -1;
     // テキストを完了させるのに必要な時間
@@ -54,10 +54,10 @@ public class SenarioManager : MonoBehaviour
                     {
                         EndSenario();
                     }
-                    // senarioId was already advanced past the shown line, so this loads the next
-                    // id only while ids run no higher than the entry count; ids are assumed to be
-                    // numbered 1..Count.
-                    if (senarioId <= senario.senarioDatas.Count)
+                    // senarioDataId was already advanced past the shown line, so this loads the
+                    // next id only while ids run no higher than the entry count; ids are assumed
+                    // to be numbered 1..Count.
+                    if (senarioDataId <= senario.senarioDatas.Count)
                     {
                         SetNextSenarioData();
                     }
@@ -75,7 +75,7 @@ public class SenarioManager : MonoBehaviour
             }
 
             // 経過時間が想定表示時間の何%か確認して、全体の文字数をかけて今何文字目まで表示すればいいか求める
-            int displayCharacterCount = timeUntilDisplay > 0 ? (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * message.Length) : message.Length;
+            int displayCharacterCount = timeUntilDisplay > 0 ? (int)(Mathf.Clamp01((Time.time - displayStartTime) / timeUntilDisplay) * message.Length) : message.Length;
             // 表示文字数が前回の表示文字数と異なっていたら更新
             if (displayCharacterCount != lastUpdateCharacter)
             {
@@ -89,7 +89,7 @@ public class SenarioManager : MonoBehaviour
     {
         // FirstOrDefault gives null when no entry has this id, and the next line then throws, so
         // ids must have no gaps.
-        senarioData = senario.senarioDatas.FirstOrDefault(x => x.id == senarioId);
+        senarioData = senario.senarioDatas.FirstOrDefault(x => x.id == senarioDataId);
         message = senarioData.message;
         background.sprite = senarioData.background;
         SetSenarioTitle();
@@ -99,11 +99,11 @@ public class SenarioManager : MonoBehaviour
         // 予想表示時間を算出
         timeUntilDisplay = message.Length * intervalForCharacterDisplay;
         // 文字の表示を開始した時間を取得
-        timeElapsed = Time.time;
+        displayStartTime = Time.time;
         // 最終表示文字数を0に戻す
         lastUpdateCharacter = -1;
         // 文字列が更新されたのでセリフのIndexを1つ進めておく
-        senarioId++;
+        senarioDataId++;
     }
     //  ストーリーに応じたオブジェクトの生成
     private void SetSenarioObject()
