@@ -7,11 +7,11 @@ public class FadeText : MonoBehaviour
     float moveSpeed = 0.4f;
     float fadeOutSpeed = 1f;
 
-    private UnityEngine.UI.Text fadeText;
+    private Text fadeText;
 
     void Start()
     {
-        fadeText = GetComponentInChildren<UnityEngine.UI.Text>();
+        fadeText = GetComponentInChildren<Text>();
     }
 
     /// <summary>
